@@ -3,6 +3,9 @@ using UnityEngine;
 [System.Serializable]
 public partial class AdsScript : MonoBehaviour {
 
+	public bool isBanner;
+	public bool showOnBottom;
+
 	/// <summary>
 	/// Field defaults set in the constructor; Inspector-serialized values can override them.
 	/// </summary>
