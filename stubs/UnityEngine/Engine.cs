@@ -137,7 +137,7 @@ namespace UnityEngine
 				return;
 			obj.destroyed = true;
 			var go = obj as GameObject;
-			var gone = go != null ? go.components.ToList() : new List<Component> { (Component)obj };
+			var gone = obj is GameObject ? go.components.ToList() : new List<Component> { (Component)obj };
 			foreach (var c in gone)
 			{
 				c.destroyed = true;
@@ -145,8 +145,7 @@ namespace UnityEngine
 				if (c.gameObject.inScene)
 					c.Removed();
 			}
-			if (go != null)
-				objects.Remove(go);
+			objects.Remove(go);
 			behaviours.RemoveAll(b => b.destroyed);
 			routines.RemoveAll(r => r.owner.destroyed);
 			invokes.RemoveAll(i => i.owner.destroyed);
