@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using UnityEngine;
 
 /// <summary>
@@ -36,6 +37,32 @@ public abstract class GameTest : IDisposable
 	{
 		typeof(GameData).GetField("gameData", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 	}
+
+	/// <summary>What the iOS native stand-in prints on the process's standard output while the action runs.</summary>
+	protected static string NativeOutput(Action action)
+	{
+		string file = Path.GetTempFileName();
+		int saved = dup(1), fd = open(file, 1, 0);
+		dup2(fd, 1);
+		close(fd);
+		try
+		{
+			action();
+		}
+		finally
+		{
+			dup2(saved, 1);
+			close(saved);
+		}
+		string text = File.ReadAllText(file);
+		File.Delete(file);
+		return text;
+	}
+
+	[DllImport("libc")] static extern int dup(int fd);
+	[DllImport("libc")] static extern int dup2(int fd, int fd2);
+	[DllImport("libc")] static extern int open(string path, int flags, int mode);
+	[DllImport("libc")] static extern int close(int fd);
 
 	/// <summary>A scene's GameData object.</summary>
 	protected static void LoadGameData()

@@ -232,7 +232,20 @@ public class GameData : MonoBehaviour {
 		}
 	}
 		
+	/// <summary>
+	/// Sends the total of the stage's best level scores to its Game Center leaderboard.
+	/// </summary>
 	public static void submitScoreInGameCenter(string stage){
+		Hashtable scores = LevelScores(stage);
+		if(scores == null || scores.Count == 0 || !gameCenterIds.Contains(stage)){
+			return;
+		}
+
+		long total = 0;
+		foreach (DictionaryEntry item in scores) {
+			total += long.Parse(item.Value.ToString());
+		}
+		IosWrapper.UpdateScoreInGC((string) gameCenterIds[stage], total + string.Empty);
 	}
 
 	/// <summary>
@@ -328,7 +341,7 @@ public class GameData : MonoBehaviour {
 			Hashtable scores_in_stage = (Hashtable)scores [item.Key.ToString ()];
 			scores_data += item.Key.ToString();
 			foreach (DictionaryEntry score_in_level in scores_in_stage) {
-				levels_count_data += score_in_level.Key.ToString() + score_in_level.Value.ToString();
+				scores_data += score_in_level.Key.ToString() + score_in_level.Value.ToString();
 			}
 		}
 		checksumData.Add ("scores", calculateChecksumOnString (scores_data));
@@ -399,12 +412,12 @@ public class GameData : MonoBehaviour {
 			Hashtable scores_in_stage = (Hashtable)scores [item.Key.ToString ()];
 			scores_data += item.Key.ToString();
 			foreach (DictionaryEntry score_in_level in scores_in_stage) {
-				levels_count_data += score_in_level.Key.ToString() + score_in_level.Value.ToString();
+				scores_data += score_in_level.Key.ToString() + score_in_level.Value.ToString();
 			}
 		}
 		string scores_cs = calculateChecksumOnString (scores_data);
-		if (!scores_cs.Equals (checksums ["scoresCS"])) {
-			data ["scoresCS"] = new Hashtable ();
+		if (!scores_cs.Equals (checksums ["scores"])) {
+			data ["scores"] = new Hashtable ();
 		}
 
 		Hashtable settings = (Hashtable) data ["settings"];
