@@ -1,8 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using UnityEngine;
+using Xunit;
 
 /// <summary>
 /// Each test starts a fresh engine and a fresh load of the saved progress, with the save file in a
@@ -18,6 +21,7 @@ public abstract class GameTest : IDisposable
 	{
 		EngineHost.Reset();
 		EngineHost.PersistentDataPath = folder;
+		EngineHost.BuildScene = Scenes.Build;
 		ForgetGameData();
 		Console.SetOut(Output);
 	}
@@ -63,6 +67,19 @@ public abstract class GameTest : IDisposable
 	[DllImport("libc")] static extern int dup2(int fd, int fd2);
 	[DllImport("libc")] static extern int open(string path, int flags, int mode);
 	[DllImport("libc")] static extern int close(int fd);
+
+	/// <summary>Runs the example's commands, as a user types them.</summary>
+	protected static void Play(params string[] commands)
+	{
+		foreach (var command in commands)
+			Assert.True(Program.Run(command), command);
+	}
+
+	/// <summary>The level's script, on the main camera.</summary>
+	protected static SceneClass Level { get { return (SceneClass)Camera.mainCamera.GetComponent(typeof(SceneClass)); } }
+
+	/// <summary>The texture names that the last frame drew.</summary>
+	protected static List<string> Shown { get { return EngineHost.ScreenView.Select(e => e.Texture).ToList(); } }
 
 	/// <summary>A scene's GameData object.</summary>
 	protected static void LoadGameData()

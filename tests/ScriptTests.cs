@@ -80,24 +80,20 @@ public class ScriptTests : GameTest
 	[Fact]
 	public void TutorialTurnsPagesOnAKeyButSpaceAndThenLoadsTheFirstLevel()
 	{
-		LoadGameData();
-		new GameObject("Tutorial").AddComponent<TutorialClass>();
-		EngineHost.Frame();
+		Play("tutorial");
 		Assert.Equal("Tutorial/step1", EngineHost.ScreenView[0].Texture);
 		Assert.Contains("Invoker.hideAd(", Output.ToString());
 
-		EngineHost.PressKey(KeyCode.Space);
-		EngineHost.Frame();
+		Play("key Space");
 		Assert.Equal("Tutorial/step1", EngineHost.ScreenView[0].Texture);
-		EngineHost.PressKey(KeyCode.Return);
-		EngineHost.Frame();
+		Play("key Return");
 		Assert.Equal("Tutorial/step2", EngineHost.ScreenView[0].Texture);
 
-		EngineHost.PressKey(KeyCode.Return);
-		EngineHost.Frame();
+		Play("key Return");
 		Assert.Equal("LoadingAnimation/loading", EngineHost.ScreenView.Last().Texture);
-		EngineHost.Frame();
+		Play("wait 0.04");
 		Assert.Equal("LevelScene 1_1_0", Application.loadedLevelName);
+		Assert.True(Level);
 	}
 
 	// Job 17: Android ads.

@@ -135,7 +135,7 @@ public class EnemyClass : MonoBehaviour {
 	
 	private void rotateEnemy(float angle){ 
 		// Rotates by the difference from the previous bounce angle.
-		this.transform.Rotate(Vector3.forward, last1Angle - angle); 
+		this.transform.Rotate(Vector3.forward, last2Angle - angle); 
 	}
 
 

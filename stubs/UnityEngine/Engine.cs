@@ -108,11 +108,12 @@ namespace UnityEngine
 				if (routines.Contains(r) && r.yieldFrame < frame && r.until <= time + 1e-6 && (r.operation == null || r.operation.isDone))
 					Step(r);
 
-			screen = new List<GuiElement>();
-			GUI.BeginFrame();
-			foreach (var b in behaviours.ToList())
-				if (b.started && b.enabled && !b.destroyed)
-					b.Call("OnGUI");
+			// As in the engine, OnGUI runs once for the frame's input event, then again to paint.
+			if (click != null || typed != null)
+				OnGUI();
+			click = null;
+			typed = null;
+			OnGUI();
 			lastScreen = screen;
 
 			foreach (var d in destroys.ToList())
@@ -123,6 +124,15 @@ namespace UnityEngine
 				}
 			if (loading != null && frame >= loadingFrame)
 				LoadScene();
+		}
+
+		static void OnGUI()
+		{
+			screen = new List<GuiElement>();
+			GUI.BeginFrame();
+			foreach (var b in behaviours.ToList())
+				if (b.started && b.enabled && !b.destroyed)
+					b.Call("OnGUI");
 		}
 
 		internal static void Destroy(Object obj, float delay)
