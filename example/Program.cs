@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -29,7 +30,8 @@ public static class Program
 		switch (words[0])
 		{
 			case "level":
-				if (stageLevel.Length != 2)
+				int number;
+				if (stageLevel.Length != 2 || !stageLevel.All(word => int.TryParse(word, out number)))
 					break;
 				// What the level-selection screen would do.
 				GameData.CurrentStage = stageLevel[0];
@@ -47,7 +49,7 @@ public static class Program
 				EngineHost.Run(seconds);
 				return true;
 			case "key":
-				if (!Enum.TryParse(argument, out key))
+				if (!Enum.TryParse(argument, out key) || !Enum.IsDefined(typeof(KeyCode), key))
 					break;
 				EngineHost.PressKey(key);
 				EngineHost.Frame();
