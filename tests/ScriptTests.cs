@@ -4,7 +4,7 @@ using Xunit;
 
 public class ScriptTests : GameTest
 {
-	static string Shown(GameObject go) { return go.renderer.material.mainTexture.name; }
+	static string Showing(GameObject go) { return go.renderer.material.mainTexture.name; }
 
 	// Job 14: sprite animations.
 	[Fact]
@@ -17,24 +17,24 @@ public class ScriptTests : GameTest
 
 		player.startWalking();
 		EngineHost.Run(0.5f);
-		Assert.Equal("Player1/Walk/p2", Shown(go));
+		Assert.Equal("Player1/Walk/p2", Showing(go));
 		EngineHost.Run(0.2f);
-		Assert.Equal("Player1/Walk/p1", Shown(go));
+		Assert.Equal("Player1/Walk/p1", Showing(go));
 		EngineHost.Run(0.8f);
-		Assert.Equal("Player1/Walk/p2", Shown(go));
+		Assert.Equal("Player1/Walk/p2", Showing(go));
 		player.stopWalking();
 		EngineHost.Run(1);
-		Assert.Equal("Player1/Walk/p1", Shown(go));
+		Assert.Equal("Player1/Walk/p1", Showing(go));
 
 		player.startIdleAnim();
 		foreach (var (seconds, frame) in new[] { (2f, "p2"), (0.6f, "p3"), (0.8f, "p4"), (0.5f, "p1"), (3.5f, "p2") })
 		{
 			EngineHost.Run(seconds);
-			Assert.Equal("Player1/Idle/" + frame, Shown(go));
+			Assert.Equal("Player1/Idle/" + frame, Showing(go));
 		}
 		player.stopIdleAnim();
 		EngineHost.Run(1);
-		Assert.Equal("Player1/Idle/p1", Shown(go));
+		Assert.Equal("Player1/Idle/p1", Showing(go));
 	}
 
 	[Fact]
@@ -47,18 +47,18 @@ public class ScriptTests : GameTest
 
 		go.SendMessage("StartMoving");
 		EngineHost.Frame();
-		Assert.Equal("MenuSpider/2", Shown(go));
+		Assert.Equal("MenuSpider/2", Showing(go));
 		EngineHost.Run(0.25f);
-		Assert.Equal("MenuSpider/3", Shown(go));
+		Assert.Equal("MenuSpider/3", Showing(go));
 		EngineHost.Run(0.5f);
-		Assert.Equal("MenuSpider/1", Shown(go));
+		Assert.Equal("MenuSpider/1", Showing(go));
 
 		go.SendMessage("StopMoving");
-		Assert.Equal("MenuSpider/1", Shown(go));
+		Assert.Equal("MenuSpider/1", Showing(go));
 		EngineHost.Run(1.5f);
-		Assert.Equal("MenuSpider/blink", Shown(go));
+		Assert.Equal("MenuSpider/blink", Showing(go));
 		EngineHost.Run(0.1f);
-		Assert.Equal("MenuSpider/1", Shown(go));
+		Assert.Equal("MenuSpider/1", Showing(go));
 	}
 
 	[Fact]
