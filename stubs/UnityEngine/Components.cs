@@ -60,13 +60,17 @@ namespace UnityEngine
 
 	public class Collider : Component
 	{
-		internal bool Overlaps(Vector3 at, Collider other)
+		// How deep this collider, moved to that point, goes into the other on each axis.
+		internal float[] Depths(Vector3 at, Collider other)
 		{
 			Vector3 a = transform.localScale, b = other.transform.localScale, p = other.transform.position;
-			return Math.Abs(at.x - p.x) * 2 < Math.Abs(a.x) + Math.Abs(b.x)
-				&& Math.Abs(at.y - p.y) * 2 < Math.Abs(a.y) + Math.Abs(b.y)
-				&& Math.Abs(at.z - p.z) * 2 < Math.Abs(a.z) + Math.Abs(b.z);
+			return new[] {
+				(Math.Abs(a.x) + Math.Abs(b.x)) / 2 - Math.Abs(at.x - p.x),
+				(Math.Abs(a.y) + Math.Abs(b.y)) / 2 - Math.Abs(at.y - p.y),
+				(Math.Abs(a.z) + Math.Abs(b.z)) / 2 - Math.Abs(at.z - p.z) };
 		}
+
+		internal bool Overlaps(Vector3 at, Collider other) { return Depths(at, other).All(depth => depth > 0); }
 	}
 
 	public class ControllerColliderHit
@@ -92,12 +96,9 @@ namespace UnityEngine
 				return;
 			}
 			// The face hit is on the axis of least overlap.
-			Vector3 a = transform.localScale, b = other.transform.localScale, p = other.transform.position;
-			float[] depth = {
-				(Math.Abs(a.x) + Math.Abs(b.x)) / 2 - Math.Abs(to.x - p.x),
-				(Math.Abs(a.y) + Math.Abs(b.y)) / 2 - Math.Abs(to.y - p.y),
-				(Math.Abs(a.z) + Math.Abs(b.z)) / 2 - Math.Abs(to.z - p.z) };
+			float[] depth = Depths(to, other);
 			int axis = Array.IndexOf(depth, depth.Min());
+			Vector3 p = other.transform.position;
 			float[] side = { from.x - p.x, from.y - p.y, from.z - p.z };
 			float[] normal = new float[3];
 			normal[axis] = side[axis] < 0 ? -1 : 1;
