@@ -47,6 +47,17 @@ public class GameDataTests : GameTest
 		Assert.Equal(new ArrayList { "1", "2" }, GameData.UnlockedStages);
 		GameData.SetScore("1", "2", "100");
 		Assert.DoesNotContain("scoresCS", File.ReadAllText(SaveFile));
+
+		// A write cut short, before or after the separator, gives the defaults.
+		string saved = File.ReadAllText(SaveFile);
+		foreach (int length in new[] { saved.IndexOf(":::"), saved.Length - 5 })
+		{
+			File.WriteAllText(SaveFile, saved.Substring(0, length));
+			ForgetGameData();
+			LoadGameData();
+			Assert.Equal(new ArrayList { "1" }, GameData.UnlockedStages);
+			Assert.Null(GameData.LevelScores("1"));
+		}
 	}
 
 	// Job 2: unlocking stages and levels.

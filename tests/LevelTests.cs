@@ -92,9 +92,11 @@ public class LevelTests : GameTest
 		Play("wait 0.1");
 		Assert.False(Level.bigEnemy);
 		Assert.True(GameObject.Find("Celebration(Clone)"));
-		// The big spider, 2 small enemies and 2 hurdles, which the second pass blasts again.
-		Assert.Equal(7, GameObject.FindGameObjectsWithTag("Untagged").Count(o => o.name == "Blast(Clone)"));
+		// The big spider, 2 small enemies and 2 hurdles, each blasted once.
+		Assert.Equal(5, GameObject.FindGameObjectsWithTag("Untagged").Count(o => o.name == "Blast(Clone)"));
 
+		// Escape during the celebration neither pauses nor holds it.
+		Play("key Escape");
 		string sent = NativeOutput(() => Play("wait 5"));
 		Assert.Contains("ios: _UpdateScoreInGC(com.example.revealorguess.spiderpack, 80000)", sent);
 		Assert.Equal("80000", GameData.LevelScores("1")["1"]);
@@ -164,12 +166,20 @@ public class LevelTests : GameTest
 		Assert.True(hider.renderer.enabled);
 
 		var enemy = Level.smallEnemies[0];
-		var turned = enemy.transform.rotation;
+		var enemies = new[] { Level.bigEnemy, enemy, hider };
 		var path = new List<Vector3>();
 		for (int i = 0; i < 180; i++)
 		{
+			var before = enemies.Select(e => e.transform.position).ToArray();
 			EngineHost.Frame();
 			path.Add(enemy.transform.position);
+			// Each enemy faces the way it moves, after its bounces too.
+			for (int e = 0; e < enemies.Length; e++)
+			{
+				Vector3 move = enemies[e].transform.position - before[e], facing = enemies[e].transform.rotation * new Vector3(0, 1, 0);
+				if (Vector3.Dot(move, move) > 0)
+					Assert.InRange(Vector3.Dot(move, facing) / Math.Sqrt(Vector3.Dot(move, move)), 0.999, 1.001);
+			}
 		}
 		Assert.All(path, p => Assert.True(Math.Abs(p.x) < 12 && Math.Abs(p.y) < 8));
 		// A blocked move stays put for a frame: the bounce is where the moves on either side turn back.
@@ -178,7 +188,6 @@ public class LevelTests : GameTest
 			(Math.Abs(path[i].x) > 11 || Math.Abs(path[i].y) > 7)
 			&& (Math.Sign(path[i].x - path[i - 1].x) * Math.Sign(path[i + 1].x - path[i].x) < 0
 				|| Math.Sign(path[i].y - path[i - 1].y) * Math.Sign(path[i + 1].y - path[i].y) < 0));
-		Assert.NotEqual(turned, enemy.transform.rotation);
 
 		foreach (var tag in new[] { "Player", "Path" })
 		{

@@ -28,6 +28,12 @@ public class MeshProcesserTests
 		// The ring cells that no longer touch open space are reported too.
 		Assert.Equal(10, filled.Count);
 		Assert.Equal(filled.Count, mesh.GivePointsToClear().Count);
+
+		// The enemy in a one-cell gap of the wall: both sides are its region and stay open.
+		mesh = new MeshProcesserClass(3, 2, 1);
+		mesh.grid[1, 3] = mesh.grid[3, 3] = MeshProcesserClass.BOUNDARY;
+		Assert.Empty(mesh.FillMinimumRegion(new Vector2(3, 2)));
+		Assert.Equal(MeshProcesserClass.UNFILLED, mesh.grid[2, 5]);
 	}
 
 	[Fact]

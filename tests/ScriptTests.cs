@@ -91,7 +91,8 @@ public class ScriptTests : GameTest
 
 		Play("key Return");
 		Assert.Equal("LoadingAnimation/loading", EngineHost.ScreenView.Last().Texture);
-		Play("wait 0.04");
+		// Another key while it loads starts no second load.
+		Play("key Return");
 		Assert.Equal("LevelScene 1_1_0", Application.loadedLevelName);
 		Assert.True(Level);
 	}

@@ -28,11 +28,13 @@ public class EnemyClass : MonoBehaviour {
 		if(rotateEnemyOnCollision){
 			rotateEnemy(angle); 
 		}
+		last1Angle = angle;
 
 		// Without a CharacterController the enemy destroys itself, because Update relies on it.
 		controller = (CharacterController)GetComponent<CharacterController>();
 		if(controller == null){
 			GameObject.Destroy(this.gameObject);
+			this.enabled = false;
 		}
 
 		if(canHide){
@@ -97,15 +99,14 @@ public class EnemyClass : MonoBehaviour {
 			Quaternion r = Quaternion.Euler(0, 0, 0);
 
 			Vector3 reflectedVector = r * refVector;
-			// The constant converts radians to degrees; Acos of y gives 0 to 180, so the angle is
-			// never negative.
+			// The constant converts radians to degrees; Acos of y gives 0 to 180, and a direction
+			// toward negative x takes the other half, 180 to 360, as in setRandomDirection.
 			float angle =  57.29578f * Mathf.Acos(reflectedVector.y);
-			if(angle < 0){
-				angle += 180;
+			if(reflectedVector.x < 0){
+				angle = 360 - angle;
 			}
 				
 			last2Angle = last1Angle;
-			last1Angle = angle;
 			
 			// Axis-aligned angles are replaced with a random direction to avoid straight
 			// back-and-forth bouncing.
@@ -118,6 +119,7 @@ public class EnemyClass : MonoBehaviour {
 			else{ 
 					direction = reflectedVector; 
 			}
+			last1Angle = angle;
 			 
 			// Reflection off tilted normals can add a z component, which would move the enemy off
 			// the plane.
@@ -134,7 +136,7 @@ public class EnemyClass : MonoBehaviour {
 	
 	
 	private void rotateEnemy(float angle){ 
-		// Rotates by the difference from the previous bounce angle.
+		// Rotates by the difference from the previous angle, the direction it faces.
 		this.transform.Rotate(Vector3.forward, last2Angle - angle); 
 	}
 

@@ -56,7 +56,7 @@ public class GameData : MonoBehaviour {
 
 
 		gameData = ReadDataFromFile ();
-		// A missing file gives null, and then the defaults are written to disk right away.
+		// A missing or unreadable file gives null, and then the defaults are written to disk right away.
 		if(gameData == null){
 			SetupDefaultGameData ();
 			WriteDataToFile (gameData);
@@ -274,8 +274,8 @@ public class GameData : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Returns null only when the file does not exist. A file without the separator fails when the
-	/// second part is read.
+	/// Returns null when the file does not exist, or when it has no separator or a part that is not
+	/// JSON (a truncated write), so that Awake writes the defaults.
 	/// </summary>
 	public static Hashtable ReadDataFromFile(){
 		Hashtable data = null;
@@ -289,11 +289,14 @@ public class GameData : MonoBehaviour {
 		if (readData != null) {
 			string[] readDataParts = Regex.Split(readData, CHECKSUM_SEPARATOR);
 			string realData = readDataParts[0];
-			string checksumData = readDataParts[1];
+			string checksumData = readDataParts.Length > 1 ? readDataParts[1] : string.Empty;
 			
 			// verify if data has been tempered
 			data = (Hashtable) MiniJSON.JsonDecode(realData);
 			Hashtable checksums = (Hashtable) MiniJSON.JsonDecode(checksumData);
+			if (data == null || checksums == null) {
+				return null;
+			}
 			
 			// A section whose checksum does not match is replaced by its default, so only that
 			// section is lost and the others are kept.

@@ -38,9 +38,9 @@ public class MeshProcesserClass {
 		foreach (Vector3 p in points) {
 			int grX = (int) p.x;
 			int grY = (int) p.y;
-			// When a search meets the enemy cell it returns rows*cols, so that region's total is
-			// at least rows*cols. Any region that never reaches the enemy is smaller and gets
-			// filled.
+			// When a search meets the enemy cell it adds rows*cols and goes on past it, so that
+			// region's total is at least rows*cols. Any region that never reaches the enemy is
+			// smaller and gets filled.
 			if (p.z < rows * cols)
 				FillArray (grX, grY);
 		}
@@ -109,7 +109,6 @@ public class MeshProcesserClass {
 
 		if (enemyPosition.x == startX && enemyPosition.y == startY) {
 			count = rows * cols;
-			return count;
 		}
 		
 		// Go left 

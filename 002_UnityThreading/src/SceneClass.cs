@@ -326,7 +326,8 @@ public class SceneClass : MonoBehaviour
 
 	void Update () {
 
-		if (Input.GetKeyDown (KeyCode.Escape)) {
+		// Not during the celebration, whose scaled wait would never end at time scale 0.
+		if (Input.GetKeyDown (KeyCode.Escape) && !isCelebrationActive) {
 			pauseGame ();
 		}
 
@@ -442,10 +443,11 @@ public class SceneClass : MonoBehaviour
 				if (hurdle != null && hurdle.active) {
 					Instantiate (enemyBlast, hurdle.transform.position, Quaternion.identity);
 					Destroy (hurdle);
+					hurdle.active = false;
 				}
 			}
-			// Hurdles destroyed by the loop above still answer active until the end of the frame,
-			// so this pass can instantiate a second blast for each.
+			// Hurdles destroyed by the loop above stay until the end of the frame, but inactive, so
+			// this pass does not blast them again.
 			for (int i = 0; i < hurdles.Length; i++) {
 				GameObject hurdle = hurdles [i];
 				if (hurdle != null && hurdle.active) {
@@ -787,7 +789,7 @@ public class SceneClass : MonoBehaviour
 
 	private void _ShowPopup(Texture popupBg)
 	{
-		// The overlay texture is rebuilt every frame while a popup is visible.
+		// The overlay texture is rebuilt every frame while a popup is visible, and destroyed once drawn.
 		Color darkenColor = new Color32(0xff, 0xff, 0xff, 130);
 		Texture2D overlayTexture = new Texture2D (1, 1, TextureFormat.ARGB32, true);
 		GUIStyle overlayStyle = new GUIStyle();
@@ -795,6 +797,7 @@ public class SceneClass : MonoBehaviour
 		overlayTexture.Apply ();
 		overlayStyle.normal.background = overlayTexture;
 		GUI.Box (new Rect (0, 0, Screen.width, Screen.height), string.Empty, overlayStyle);
+		Destroy (overlayTexture);
 		
 		float popupWidth = 513 * sizeFactor, popupHeight = 769 * sizeFactor;
 		Rect popupRect = new Rect (Screen.width / 2 - popupWidth / 2, Screen.height / 2 - popupHeight / 2, popupWidth, popupHeight);

@@ -30,7 +30,8 @@ public class TutorialClass : MonoBehaviour {
 
 		if (Input.anyKeyDown) {
 			if (currentStep == totalSteps) {
-				StartCoroutine("LoadLevelWithProgress", "LevelScene 1_1_0");
+				if (loadLevelTask == null)
+					StartCoroutine("LoadLevelWithProgress", "LevelScene 1_1_0");
 			} else {
 				currentStep++;
 				tutorialImage = (Texture2D)Resources.Load("Tutorial/step" + currentStep+language);

@@ -147,7 +147,7 @@ namespace UnityEngine
 				return;
 			obj.destroyed = true;
 			var go = obj as GameObject;
-			var gone = obj is GameObject ? go.components.ToList() : new List<Component> { (Component)obj };
+			var gone = obj is GameObject ? go.components.ToList() : obj is Component ? new List<Component> { (Component)obj } : new List<Component>();
 			foreach (var c in gone)
 			{
 				c.destroyed = true;
