@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's API (namespace UnityEngine): assets, loaded from the game's
-// Resources folder (002_UnityThreading/Resources, copied beside the assemblies by the build).
+// Resources folder (Assembly-CSharp/Resources, copied beside the assemblies by the build).
 using System;
 using System.Collections.Generic;
 using System.IO;
