@@ -19,8 +19,8 @@ public class EnemyClass : MonoBehaviour {
 	private bool isEnemyHidden = false;
 	
 	
-	private float last1Angle = 0;
-	private float last2Angle = 0;
+	private float lastAngle = 0;
+	private float previousAngle = 0;
 	
 	void Start () {
 		levelScript = (SceneClass)Camera.mainCamera.GetComponent(typeof(SceneClass));
@@ -28,10 +28,10 @@ public class EnemyClass : MonoBehaviour {
 		if(rotateEnemyOnCollision){
 			rotateEnemy(angle); 
 		}
-		last1Angle = angle;
+		lastAngle = angle;
 
 		// Without a CharacterController the enemy destroys itself, because Update relies on it.
-		controller = (CharacterController)GetComponent<CharacterController>();
+		controller = GetComponent<CharacterController>();
 		if(controller == null){
 			GameObject.Destroy(this.gameObject);
 			this.enabled = false;
@@ -95,31 +95,28 @@ public class EnemyClass : MonoBehaviour {
 			//rotate enemy 
 			Vector3 normal = hit.normal;
 
-			Vector3 refVector = Vector3.Reflect( direction , normal);
-			Quaternion r = Quaternion.Euler(0, 0, 0);
-
-			Vector3 reflectedVector = r * refVector;
-			// The constant converts radians to degrees; Acos of y gives 0 to 180, and a direction
-			// toward negative x takes the other half, 180 to 360, as in setRandomDirection.
-			float angle =  57.29578f * Mathf.Acos(reflectedVector.y);
+			Vector3 reflectedVector = Vector3.Reflect( direction , normal);
+			// Acos of y gives 0 to 180, and a direction toward negative x takes the other half, 180
+			// to 360, as in setRandomDirection.
+			float angle =  Mathf.Rad2Deg * Mathf.Acos(reflectedVector.y);
 			if(reflectedVector.x < 0){
 				angle = 360 - angle;
 			}
 				
-			last2Angle = last1Angle;
+			previousAngle = lastAngle;
 			
 			// Axis-aligned angles are replaced with a random direction to avoid straight
 			// back-and-forth bouncing.
 			if(angle == 0 || angle == 90 || angle == 180 || angle == 270 || angle == 360){		
 				angle = setRandomDirection(); 		
 			}
-			else if(angle == last2Angle){
+			else if(angle == previousAngle){
 				angle = setRandomDirection(); 
 			}
 			else{ 
 					direction = reflectedVector; 
 			}
-			last1Angle = angle;
+			lastAngle = angle;
 			 
 			// Reflection off tilted normals can add a z component, which would move the enemy off
 			// the plane.
@@ -137,7 +134,7 @@ public class EnemyClass : MonoBehaviour {
 	
 	private void rotateEnemy(float angle){ 
 		// Rotates by the difference from the previous angle, the direction it faces.
-		this.transform.Rotate(Vector3.forward, last2Angle - angle); 
+		this.transform.Rotate(Vector3.forward, previousAngle - angle); 
 	}
 
 
