@@ -156,8 +156,7 @@ public class GameData : MonoBehaviour {
 			s = getDefaultSettings();
 		}
 
-		Hashtable settings = (Hashtable) gameData ["settings"];
-		settings = new Hashtable();
+		Hashtable settings = new Hashtable();
 		settings.Add("language", s["language"]);
 		settings.Add("music", !("off".Equals(s["music"])));
 		settings.Add("sounds", !("off".Equals(s["sounds"])));

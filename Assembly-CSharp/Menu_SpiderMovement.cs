@@ -12,7 +12,7 @@ public class Menu_SpiderMovement : MonoBehaviour {
 		 
 		textures = new Texture[4];
 		// Must match the array length, since ChangeMaterial wraps on size.
-		size = 4;
+		size = textures.Length;
 		textures[0] = (Texture)Resources.Load("MenuSpider/1");
 		textures[1] = (Texture)Resources.Load("MenuSpider/2");
 		textures[2] = (Texture)Resources.Load("MenuSpider/3");

@@ -21,8 +21,8 @@ public class MeshProcesserClass {
 		size = blockSize;
 		// The bounds are inclusive on both edges, hence the +1. For example, bY=5 and size=0.5
 		// give 10/0.5+1 = 21 rows.
-		rows = (int) Mathf.Ceil ((float) (bY*2) / size + 1);
-		cols = (int) Mathf.Ceil ((float) (bX*2) / size + 1);
+		rows = (int) Mathf.Ceil (bY*2 / size + 1);
+		cols = (int) Mathf.Ceil (bX*2 / size + 1);
 
 		grid = new byte[rows, cols] ;
 		filledPoints = new ArrayList ();

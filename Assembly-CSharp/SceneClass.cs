@@ -41,7 +41,7 @@ public class SceneClass : MonoBehaviour
 	public GameObject enemyBlast;
 
 	private bool _enemyHit = false;
-	private bool _gameOver = false;
+	private bool _gamePaused = false;
 	private int _lives = 0;
 	private int _completed = 0;
 	private MeshProcesserClass _meshClass;
@@ -115,14 +115,14 @@ public class SceneClass : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Backed by _gameOver, but true for any pause, popup or win, not only game over.
+	/// True for any pause, popup or win, not only game over.
 	/// </summary>
 	public bool IsGamePaused {
 		get {
-			return _gameOver;
+			return _gamePaused;
 		}
 		set {
-			this._gameOver = value;
+			this._gamePaused = value;
 		}
 	}
 
@@ -216,7 +216,7 @@ public class SceneClass : MonoBehaviour
 					
 					GameObject go = (GameObject) Instantiate(blockPrefab);
 					go.transform.position = new Vector3(j, i, 4);
-					go.gameObject.renderer.material.color = boundryColor;
+					go.renderer.material.color = boundryColor;
 					go.renderer.material.shader = Shader.Find ("Transparent/Diffuse");
 					go.name = "block:" + j + "," + i;
 
@@ -297,7 +297,7 @@ public class SceneClass : MonoBehaviour
 		}
 		// picData[0] must be a numeric picture id; it is both the resource name and the id marked
 		// as guessed.
-		picToGuess = int.Parse(picData[0].ToString());
+		picToGuess = int.Parse(picData[0]);
 		nameToGuess = picData[1];
 
 		if("_ar".Equals(language)){
@@ -810,14 +810,14 @@ public class SceneClass : MonoBehaviour
 	{
 		Time.timeScale = 0;
 		IsGamePaused = true;
-		bgMusic.volume = (0.4f);
+		bgMusic.volume = 0.4f;
 	}
 
 	private void resumeGame ()
 	{
 		Time.timeScale = 1;
 		IsGamePaused = false;
-		bgMusic.volume = (1.0f);
+		bgMusic.volume = 1.0f;
 	}
 
 	void matchUserGuess() {
