@@ -9,7 +9,7 @@ using Xunit;
 
 public class GameDataTests : GameTest
 {
-	// Job 1: saved progress.
+	// Saved progress.
 	[Fact]
 	public void FirstStartWritesTheDefaultsAndALaterStartReadsThemBack()
 	{
@@ -60,7 +60,7 @@ public class GameDataTests : GameTest
 		}
 	}
 
-	// Job 2: unlocking stages and levels.
+	// Unlocking stages and levels.
 	[Fact]
 	public void UnlockingAStageUnlocksItsFirstLevelAndOnlyLevelsOfTheStageAreStored()
 	{
@@ -77,7 +77,7 @@ public class GameDataTests : GameTest
 		Assert.Equal(new ArrayList { "1", "9" }, GameData.UnlockedLevels("1"));
 	}
 
-	// Job 3: best scores and Game Center.
+	// Best scores and Game Center.
 	[Fact]
 	public void ScoresAreReplacedAndTheStageTotalGoesToItsLeaderboard()
 	{
@@ -97,7 +97,7 @@ public class GameDataTests : GameTest
 		Assert.Equal("ios: _UpdateScoreInGC(com.example.revealorguess.spiderpack, 550)\n", sent);
 	}
 
-	// Job 4: settings.
+	// Settings.
 	[Fact]
 	public void SettingsAreSavedAndArabicIsTheDefaultOnAnArabicSystem()
 	{
@@ -121,7 +121,7 @@ public class GameDataTests : GameTest
 		}
 	}
 
-	// Job 18: iOS calls.
+	// iOS calls.
 	[Fact]
 	public void EachIosCallReachesTheNativeSideWithItsArguments()
 	{
@@ -139,7 +139,7 @@ public class GameDataTests : GameTest
 			+ "ios: _UpdateScoreInGC(board, 42)\nios: _showLeaderBoard()\nios: _logEvent(LevelStarted, 1_1)\n", calls);
 	}
 
-	// Job 5: the picture to guess.
+	// The picture to guess.
 	[Fact]
 	public void NextPictureIsAnUnguessedOneNamedInTheChosenLanguage()
 	{

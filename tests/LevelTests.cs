@@ -16,7 +16,7 @@ public class LevelTests : GameTest
 
 	static long Score() { return long.Parse(EngineHost.ScreenView.First(e => e.Texture == "UI/score_bg").Text); }
 
-	// Job 6: playing a level.
+	// Playing a level.
 	[Fact]
 	public void ALevelStartsWithItsBoundaryHudPictureMusicAndAdAndTheSpiderSpinsWebs()
 	{
@@ -40,7 +40,7 @@ public class LevelTests : GameTest
 		Assert.Empty(GameObject.FindGameObjectsWithTag("Web"));
 	}
 
-	// Job 7: pause.
+	// Pause.
 	[Fact]
 	public void EscapeOrThePauseButtonPausesAndThePopupResumesOrQuits()
 	{
@@ -58,7 +58,7 @@ public class LevelTests : GameTest
 		Assert.Equal("LevelSelectionScene", Application.loadedLevelName);
 	}
 
-	// Job 8: guessing.
+	// Guessing.
 	[Fact]
 	public void AWrongGuessCostsALifeAndTheRightNameWinsWithTheGuessBonus()
 	{
@@ -82,7 +82,7 @@ public class LevelTests : GameTest
 		Assert.Equal(80000, Score());
 	}
 
-	// Job 9: winning.
+	// Winning.
 	[Fact]
 	public void AWinKeepsTheBestScoreUnlocksAndMarksThenNextLoadsTheNextLevel()
 	{
@@ -123,7 +123,7 @@ public class LevelTests : GameTest
 		Assert.Equal("StagesScene", Application.loadedLevelName);
 	}
 
-	// Job 10: losing.
+	// Losing.
 	[Fact]
 	public void ThreeWrongGuessesLoseAndRetryReloadsTheLevel()
 	{
@@ -141,7 +141,7 @@ public class LevelTests : GameTest
 		Assert.Equal(3, Shown.Count(t => t == "UI/heart"));
 	}
 
-	// Job 11: scoring cleared areas.
+	// Scoring cleared areas.
 	[Fact]
 	public void ClearedAreasScoreBlocksAndEnemiesWithAComboOnlyForTwoBigClearsInARow()
 	{
@@ -155,7 +155,7 @@ public class LevelTests : GameTest
 		}
 	}
 
-	// Job 13: enemies.
+	// Enemies.
 	[Fact]
 	public void EnemiesHideBounceOffTheBoundaryAndHitThePlayerOrThePath()
 	{
@@ -207,7 +207,7 @@ public class LevelTests : GameTest
 		}
 	}
 
-	// Job 15: buttons with a click sound.
+	// Buttons with a click sound.
 	[Fact]
 	public void AButtonClickPlaysTheClickSoundOnlyWhenSoundsAreOn()
 	{

@@ -3,7 +3,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Job 12: capturing a region.
+// Capturing a region.
 public class MeshProcesserTests
 {
 	[Fact]

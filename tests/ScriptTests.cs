@@ -6,7 +6,7 @@ public class ScriptTests : GameTest
 {
 	static string Showing(GameObject go) { return go.renderer.material.mainTexture.name; }
 
-	// Job 14: sprite animations.
+	// Sprite animations.
 	[Fact]
 	public void PlayerCyclesShowTheirFramesInOrderAndStopReturnsToTheFirst()
 	{
@@ -76,7 +76,7 @@ public class ScriptTests : GameTest
 		Assert.True(blast);
 	}
 
-	// Job 16: the tutorial.
+	// The tutorial.
 	[Fact]
 	public void TutorialTurnsPagesOnAKeyButSpaceAndThenLoadsTheFirstLevel()
 	{
@@ -97,7 +97,7 @@ public class ScriptTests : GameTest
 		Assert.True(Level);
 	}
 
-	// Job 17: Android ads.
+	// Android ads.
 	[Fact]
 	public void AdsScriptStartsOneHiddenObserverThatShowsABottomBanner()
 	{
